@@ -31,10 +31,10 @@ public class ProgramTests
     [Fact]
     public void ComparesRunsAndAnswersEachBranch()
     {
-        Assert.Equal(Returncodes.Success, Run(Input("1", 0, 0)));
-        File.Move("Testcases/result.xml.xml", "Testcases/" + name + ".xml");
-        Assert.Equal(Returncodes.Success, Run(Input("2", 0, 4)));
-        Assert.Equal(new[] { 0, 0.25 }, Testcase.ParseInputXml(root + "/2/" + name).Steps.ConvertAll(s => s.Difference));
+        Assert.Equal(Returncodes.Success, Run(Input("1", 0, 0, 0)));
+        File.Delete(root + "/1/2.png");
+        Assert.Equal(Returncodes.Success, Run(Input("2", 0, 4, 0)));
+        Assert.Equal(new[] { 0, 0.25, 1 }, Testcase.ParseInputXml(root + "/2/" + name).Steps.ConvertAll(s => s.Difference));
         Assert.Equal(Returncodes.SamePath, Run(root + "/2.xml"));
         Assert.Equal(Returncodes.StepMismatch, Run(Input("3", 0)));
         Assert.Equal(Returncodes.MissingArgument, Run());

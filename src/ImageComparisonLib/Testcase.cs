@@ -28,8 +28,8 @@ namespace ImageComparisonLib
                 using (var reference = SKBitmap.Decode(step.PathReference))
                 using (var current = SKBitmap.Decode(Path.Combine(PathCurrentRun, step.Name)))
                 {
-                    var pixels = current.Pixels;
-                    step.Difference = reference.Info.Size != current.Info.Size ? 1
+                    var pixels = current?.Pixels;
+                    step.Difference = reference == null || pixels == null || reference.Info.Size != current.Info.Size ? 1
                         : (double) reference.Pixels.Where((p, i) => p != pixels[i]).Count() / pixels.Length;
                 }
             }

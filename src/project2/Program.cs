@@ -38,7 +38,7 @@ namespace IcCmd
                 if (knownTest == null)
                 {
                     inputTest.SetupSteps();
-                    serializer.Save(String.Format(PATH_TESTCASES, "result.xml"), inputTest);
+                    serializer.Save(String.Format(PATH_TESTCASES, inputTest.ToString()), inputTest);
                     return (int) Returncodes.Success;
                 }
 

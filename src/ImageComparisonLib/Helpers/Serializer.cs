@@ -11,7 +11,7 @@ namespace ImageComparisonLib.Helpers
 
         public void Save(string path, T obj)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             using (var stream = File.Create(path))
             {
                 serializer.Serialize(stream, obj);
